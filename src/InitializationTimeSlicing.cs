@@ -106,7 +106,7 @@ public class InitializationTimeSlicing : MonoBehaviour
     }
 
     /// <summary>
-    /// Per-frame path skips the bundle wait and never activates canvases.
+    /// Per-frame path skips the bundle wait and turns one system on per frame, canvases last.
     /// </summary>
     IEnumerator SetSystemsActivePerFrame()
     {
@@ -122,6 +122,8 @@ public class InitializationTimeSlicing : MonoBehaviour
         distanceSystem.SetActive(true);
         yield return new WaitForEndOfFrame();
         playerSystem.SetActive(true);
+        yield return new WaitForEndOfFrame();
+        canvases.SetActive(true);
         gameplayActivated.value = true;
         gameplaySystemsLoaded.Raise();
     }

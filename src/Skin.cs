@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "New Skin", menuName = "Skins/Skin")]
+public class Skin : ScriptableObject
+{
+    [Header("Localzation Keys")]
+    public string nameKey;
+    public float distancePrice;
+    public bool buyed;
+    public GameEvent SkinBuy;
+}
