@@ -1,7 +1,6 @@
 // Does the engine's part for one scene: builds it from the game's own classes, the way the
 // editor's scene holds them, and steps frames. The player's run is the input: DISTANCE to run.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;

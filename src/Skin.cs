@@ -3,7 +3,7 @@ using UnityEngine;
 [CreateAssetMenu(fileName = "New Skin", menuName = "Skins/Skin")]
 public class Skin : ScriptableObject
 {
-    [Header("Localzation Keys")]
+    [Header("Localization Keys")]
     public string nameKey;
     public float distancePrice;
     public bool buyed;
