@@ -110,6 +110,7 @@ public class GetPlayerEmail : MonoBehaviour
         {
             action.Invoke(true);
         }
+        www.Dispose();
     }
 
     public void EmailSendSuccess()

@@ -47,6 +47,7 @@ public class GooglePlayGamesSystem : ScriptableObject
             }
         });
         } else {
+           connected = true;
            saveSystem.LoadData();
             googleConnected.Raise();
             PopUpManager.instance.ShowMessage("Google Already Connected", 0.0f);

@@ -73,6 +73,7 @@ public class ItemOutdoor : MonoBehaviour
     public float checkTimer = 10f;
     private float deltaDistance;
     private bool adLoaded;
+    private int adRequests;
     public float scrollSpeed = 5f;
 
     public Vector2 outdoorPoolPos = new Vector2(15f, -35f);
@@ -242,28 +243,28 @@ public class ItemOutdoor : MonoBehaviour
                     timer = 0f;
 
                 }
+            }
 
-                // Billboard is treated as gone once its x passes minus (collider width - 6).
-                if (outdoorDouble.transform.position.x < -(outdoorColliderSize - 6f))
-                {
-                    ResetPos(1);
-                    vehicleActive.value = true;
+            // Billboard is treated as gone once its x passes minus (collider width - 6).
+            if (outdoorDouble.transform.position.x < -(outdoorColliderSize - 6f))
+            {
+                ResetPos(1);
+                vehicleActive.value = true;
 
-                }
+            }
 
-                if (outdoorLife.transform.position.x < -(outdoorColliderSize - 6f))
-                {
-                    ResetPos(2);
-                    vehicleActive.value = true;
+            if (outdoorLife.transform.position.x < -(outdoorColliderSize - 6f))
+            {
+                ResetPos(2);
+                vehicleActive.value = true;
 
-                }
+            }
 
-                if (outdoorCrumbs.transform.position.x < -(outdoorColliderSize - 6f))
-                {
-                    ResetPos(3);
-                    vehicleActive.value = true;
+            if (outdoorCrumbs.transform.position.x < -(outdoorColliderSize - 6f))
+            {
+                ResetPos(3);
+                vehicleActive.value = true;
 
-                }
             }
             // Bonus lasts for doubleDuration distance from the first sampled frame after it turned
             // on.
@@ -438,8 +439,10 @@ public class ItemOutdoor : MonoBehaviour
 
     public IEnumerator WaitLimit()
     {
+        int request = ++adRequests;
         yield return new WaitForSecondsRealtime(10f);
-        if (!adLoaded)
+        // Only the latest request's limit applies; an earlier one would cut a newer wait short.
+        if (!adLoaded && request == adRequests)
         {
             PopUpManager.instance.ShowMessage(TextLocalizationManager.instance.GetLocalizedValue("title_ad_loading_limit"), 0f);
             // Stops every coroutine on this component, including the ad wait and any other running
@@ -525,5 +528,6 @@ public class ItemOutdoor : MonoBehaviour
         {
             action(true);
         }
+        www.Dispose();
     }
 }

@@ -22,11 +22,10 @@ public class StreamVideoOnCanvas : MonoBehaviour {
         player.clip = clip;
         player.Prepare();
      
-         // The loop exits after a single 1.5 second wait whether or not preparation has finished.
-         // The texture may not be ready yet when it is assigned.
+         // Checks every 1.5 seconds until preparation has finished, so the texture is ready when it
+         // is assigned.
          while (!player.isPrepared) {
              yield return new WaitForSeconds(1.5f);
-             break;
          }
      
          rawImage.texture = player.texture;

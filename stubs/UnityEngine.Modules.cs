@@ -24,14 +24,19 @@ namespace UnityEngine.Video
     public class VideoPlayer : Component
     {
         public VideoClip clip;
-        public bool isPrepared, isPlaying;
-        public Texture texture;
+        public bool isPlaying;
+        /// <summary>Game seconds that preparing takes.</summary>
+        public float prepareSeconds;
+        float preparedAt = float.MaxValue;
+        Texture prepared;
+        public bool isPrepared => Time.time >= preparedAt;
+        public Texture texture => isPrepared ? prepared : null;
 
-        /// <summary>Ready at once, with a texture named after the clip.</summary>
+        /// <summary>Ready after prepareSeconds, with a texture named after the clip.</summary>
         public void Prepare()
         {
-            texture = new Texture { name = clip?.name };
-            isPrepared = true;
+            prepared = new Texture { name = clip?.name };
+            preparedAt = Time.time + prepareSeconds;
         }
 
         public void Play() => isPlaying = true;

@@ -11,7 +11,7 @@ using System.Threading;
 namespace UnityEngine
 {
     /// <summary>A GET through the standard proxy setting, finished when the constructor returns.</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         public string error;
         public bool isDone;
@@ -29,6 +29,9 @@ namespace UnityEngine
             }
             isDone = true;
         }
+
+        /// <summary>The request is over once built, so nothing is left to release.</summary>
+        public void Dispose() { }
     }
 
     public static class Social

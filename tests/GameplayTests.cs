@@ -196,12 +196,13 @@ public class BillboardTests : SceneTest
 
         for (int frame = 0; billboard.gameObject.activeSelf && frame < 600; frame++)
         {
-            o.distance.value += 5;
+            o.distance.value += 1;
             EngineLoop.Step(Frame);
         }
         Assert.False(billboard.gameObject.activeSelf);
         Assert.Equal((15f, -35f), (billboard.position.x, billboard.position.y));
         Assert.True(o.vehicleActive.value);
+        Assert.True(o.outdoorShown.value, "retired once off screen, while the spawn margin still holds");
 
         var bonus = new[] { o.adDouble, o.adLife, o.adCrumbs }[index - 1];
         o.ShowAd(index);

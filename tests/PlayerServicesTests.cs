@@ -181,6 +181,7 @@ public class HistoryCrumbTests : SceneTest
         (ui.selectButton3, ui.selectButton4, ui.selectButton7) = (Button(prefabs, 3), Button(prefabs, 4), Button(prefabs, 7));
         ui.historyCrumbs.AddRange(crumbs);
         var rawImage = VideoCanvas();
+        rawImage.GetComponent<VideoPlayer>().prepareSeconds = 2f;
         panel.SetActive(true);
         EngineLoop.Step(Frame);
 
@@ -192,7 +193,7 @@ public class HistoryCrumbTests : SceneTest
             Assert.Equal(b.crumb.levels.Select((on, i) => on ? b.crumb.levelIcons[i] : null), b.lvls.Select(level => level.sprite));
         });
         buttons[0].ShowHistoryCrumb();
-        EngineLoop.Step(Frame);
+        Run(3.1f);
         Assert.Equal("clip 3", rawImage.texture.name);
         Assert.Equal(new[] { "playHistoryCrumb" }, raised);
     }
