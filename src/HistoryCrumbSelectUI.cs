@@ -29,18 +29,18 @@ public class HistoryCrumbSelectUI : MonoBehaviour
                     // Passing false keeps the prefab's local layout rather than its world
                     // position.
                     crumbButton.transform.SetParent(gameObject.transform, false);
-                    var crumbB = crumbButton.GetComponent<HistoryCrumbSelect>();
-                    crumbB.crumb = crumb;
+                    var crumbSelect = crumbButton.GetComponent<HistoryCrumbSelect>();
+                    crumbSelect.crumb = crumb;
                 } else if(crumb.levels.Count == 4){
                     var crumbButton = Instantiate(selectButton4);
                     crumbButton.transform.SetParent(gameObject.transform, false);
-                    var crumbB = crumbButton.GetComponent<HistoryCrumbSelect>();
-                    crumbB.crumb = crumb;
+                    var crumbSelect = crumbButton.GetComponent<HistoryCrumbSelect>();
+                    crumbSelect.crumb = crumb;
                 } else if(crumb.levels.Count == 7){
                     var crumbButton = Instantiate(selectButton7);
                     crumbButton.transform.SetParent(gameObject.transform, false);
-                    var crumbB = crumbButton.GetComponent<HistoryCrumbSelect>();
-                    crumbB.crumb = crumb;
+                    var crumbSelect = crumbButton.GetComponent<HistoryCrumbSelect>();
+                    crumbSelect.crumb = crumb;
                 }
             }
         }

@@ -110,13 +110,13 @@ public class ItemOutdoor : MonoBehaviour
     /// Builds a kinematic scrolling holder with a trigger collider for the prefab, parked at the
     /// pool position, idle and hidden until called.
     /// </summary>
-    public void SpawnOutdoor(GameObject outD)
+    public void SpawnOutdoor(GameObject outdoorPrefab)
     {
         if (outdoorDouble == null)
         {
             outdoorHolder1 = new GameObject("Outdoor Holder1");
             outdoorHolder1.transform.SetParent(gameObject.transform);
-            outdoorDouble = Instantiate(outD, outdoorHolder1.transform);
+            outdoorDouble = Instantiate(outdoorPrefab, outdoorHolder1.transform);
 
             Rigidbody2D holderRb = outdoorHolder1.AddComponent<Rigidbody2D>();
             holderRb.bodyType = RigidbodyType2D.Kinematic;
@@ -139,7 +139,7 @@ public class ItemOutdoor : MonoBehaviour
         {
             outdoorHolder2 = new GameObject("Outdoor Holder2");
             outdoorHolder2.transform.SetParent(gameObject.transform);
-            outdoorLife = Instantiate(outD, outdoorHolder2.transform);
+            outdoorLife = Instantiate(outdoorPrefab, outdoorHolder2.transform);
 
             Rigidbody2D holderRb = outdoorHolder2.AddComponent<Rigidbody2D>();
             holderRb.bodyType = RigidbodyType2D.Kinematic;
@@ -159,7 +159,7 @@ public class ItemOutdoor : MonoBehaviour
         {
             outdoorHolder3 = new GameObject("Outdoor Holder3");
             outdoorHolder3.transform.SetParent(gameObject.transform);
-            outdoorCrumbs = Instantiate(outD, outdoorHolder3.transform);
+            outdoorCrumbs = Instantiate(outdoorPrefab, outdoorHolder3.transform);
 
             Rigidbody2D holderRb = outdoorHolder3.AddComponent<Rigidbody2D>();
             holderRb.bodyType = RigidbodyType2D.Kinematic;
