@@ -200,7 +200,7 @@ public class BillboardTests : SceneTest
             EngineLoop.Step(Frame);
         }
         Assert.False(billboard.gameObject.activeSelf);
-        Assert.Equal((15f, -35f), (billboard.position.x, billboard.position.y));
+        Assert.Equal(o.outdoorPoolPos, (Vector2)billboard.position);
         Assert.True(o.vehicleActive.value);
         Assert.True(o.outdoorShown.value, "retired once off screen, while the spawn margin still holds");
 
